@@ -38,7 +38,8 @@ namespace TempUpd
         private void NormalizeDpi(object sender, EventArgs e)
         {
             if (this.DesignMode) return;
-            float actual = this.DeviceDpi;
+            using var graphics = this.CreateGraphics();
+            float actual = graphics.DpiX;
             // The 0.1 tolerance skips scaling at 96 DPI, where the factor would be 1.
             if (Math.Abs(actual - DesignDpi) > 0.1f)
             {

@@ -24,7 +24,8 @@ namespace TempUpd
         private void NormalizeDpi(object sender, EventArgs e)
         {
             if (this.DesignMode) return;
-            float actual = this.DeviceDpi;
+            using var graphics = this.CreateGraphics();
+            float actual = graphics.DpiX;
             if (Math.Abs(actual - DesignDpi) > 0.1f)
             {
                 float factor = actual / DesignDpi;
