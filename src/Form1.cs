@@ -1,5 +1,6 @@
 using ini;
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
@@ -133,7 +134,13 @@ namespace TempUpd
                 updateDialog?.AppendMessage($"Starting Updater.exe with {updateDelay} second delay");
 
                 string currentExeDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
-
+                Process.Start(new ProcessStartInfo
+                {
+                    FileName = updaterPath,
+                    Arguments = $"\"{currentExeDir}\" {updateDelay}",
+                    WorkingDirectory = updaterFolder,
+                    UseShellExecute = false
+                });
 
                 // Wait a moment for log to be written, then exit
                 System.Threading.Thread.Sleep(1000);
