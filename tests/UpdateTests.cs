@@ -77,7 +77,9 @@ namespace TempUpd.Tests
             File.WriteAllText(Path.Combine(serverDir, "version.txt"), version);
             string package = Path.Combine(serverDir, "package");
             Directory.CreateDirectory(Path.Combine(package, "Updater"));
-            File.WriteAllText(Path.Combine(package, "Updater", "Updater.exe"), "updater");
+            // The stand-in updater copies the package's other files into the program's folder.
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater.exe"), Path.Combine(package, "Updater", "Updater.exe"));
+            File.WriteAllText(Path.Combine(package, "updated.txt"), version);
             ZipFile.CreateFromDirectory(package, Path.Combine(serverDir, "update.zip"));
         }
 
@@ -94,7 +96,11 @@ namespace TempUpd.Tests
                 control[0] = new Control();
                 control[0].CreateControl();
                 ready.Set();
-                Application.Run();
+                // Application.Exit, as Form1 calls it, ends the loop; start it again.
+                while (true)
+                {
+                    Application.Run();
+                }
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
@@ -113,18 +119,14 @@ namespace TempUpd.Tests
             return OnUi(() => form.Controls.Find(name, true)[0].Text);
         }
 
-        [Fact]
-        public void Click_RemovesOldTemp_AndReportsTheProgramUpToDate()
+        private UpdateDialog Click(string config)
         {
-            Publish("1.0.0");
-            Directory.CreateDirectory(tempPath);
             string iniPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.ini");
             string savedIni = File.ReadAllText(iniPath);
-            File.WriteAllText(iniPath, $"[config]\nCurrentVer=1.0.0\nURL={url}\n");
-            UpdateDialog dialog;
+            File.WriteAllText(iniPath, config);
             try
             {
-                dialog = OnUi(() =>
+                return OnUi(() =>
                 {
                     var form = new Form1();
                     form.Show();
@@ -136,6 +138,14 @@ namespace TempUpd.Tests
             {
                 File.WriteAllText(iniPath, savedIni);
             }
+        }
+
+        [Fact]
+        public void Click_RemovesOldTemp_AndReportsTheProgramUpToDate()
+        {
+            Publish("1.0.0");
+            Directory.CreateDirectory(tempPath);
+            UpdateDialog dialog = Click($"[config]\nCurrentVer=1.0.0\nURL={url}\n");
             for (int i = 0; i < 2000 && Find(dialog, "labelStatus") != "Update check complete"; i++)
             {
                 Thread.Sleep(10);
@@ -146,6 +156,28 @@ namespace TempUpd.Tests
             Assert.Contains("The program is up to date", Find(dialog, "txtMessages"));
             Assert.False(Directory.Exists(tempPath));
             OnUi(() => { dialog.Owner.Close(); return true; });
+        }
+
+        [Fact]
+        public void Click_WithANewerVersion_StartsTheUpdaterOnTheProgramFolder_AndExits()
+        {
+            Publish("1.0.1");
+            string updated = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "updated.txt");
+            UpdateDialog dialog = Click($"[config]\nCurrentVer=1.0.0\nURL={url}\nUpdateDelay=0\n");
+            try
+            {
+                for (int i = 0; i < 2000 && !(File.Exists(updated) && dialog.IsDisposed); i++)
+                {
+                    Thread.Sleep(10);
+                }
+
+                Assert.True(dialog.IsDisposed);
+                Assert.Equal("1.0.1", File.ReadAllText(updated));
+            }
+            finally
+            {
+                File.Delete(updated);
+            }
         }
 
         [Fact]
